@@ -1,5 +1,3 @@
-using CrimeFreeLandaria.MyDatabase;
-using CrimeFreeLandaria.Service;
 using Newtonsoft.Json;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -11,7 +9,7 @@ using Xamarin.Forms.Xaml;
 namespace CrimeFreeLandaria
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class TabViewPage : TabbedPage
+    public partial class TabViewPage : Xamarin.Forms.TabbedPage
     {
         Database_ComplaintData database_ComplaintData;
         private Language_DataBase language_DataBase;

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CrimeFreeLandaria.Droid.Android_SQLite))]
+
 namespace CrimeFreeLandaria.Droid
 {
     public class Android_SQLite : ISQLite

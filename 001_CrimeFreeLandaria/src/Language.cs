@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace CrimeFreeLandaria
+{
+    [Table("Language")]
+    public class Language
+    {
+        public string LanguageSelected { get; set; }
+    }
+}

@@ -239,7 +239,7 @@ namespace StandIn
                 screen.AppendLine("Phone opens: " + uri);
             Xamarin.Essentials.Platform.Opened.Clear();
             if (alerts.Count > 0)
-                screen.AppendLine("ALERT " + alerts[0].Title + ": " + alerts[0].Message + " [" + alerts[0].Accept + "] [" + alerts[0].Cancel + "]");
+                screen.AppendLine("ALERT " + alerts[0].Title + ": " + alerts[0].Message + " " + string.Join(" ", new[] { alerts[0].Accept, alerts[0].Cancel }.Where(b => b != null).Select(b => "[" + b + "]")));
             return screen.ToString();
         }
     }

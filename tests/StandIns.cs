@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using StandIn;
 using Xunit;
 
@@ -32,6 +33,17 @@ namespace CrimeFreeLandaria.Tests
             Environment.SetEnvironmentVariable("HOME", home);
             Xamarin.Essentials.Platform.NetworkOn = true;
             return new Phone();
+        }
+
+        // A complaint made through the Inform tab, answered; returns its reference number.
+        public static string Complain(Phone phone, string complaint)
+        {
+            phone.Do("tab Inform");
+            phone.Do("pick Picker_District Eastmoor");
+            phone.Do("type Editor_Complaint " + complaint);
+            string refrenceNo = Regex.Match(phone.Do("tap Send"), @"Reference No : (\S+)").Groups[1].Value;
+            phone.Do("answer Okay");
+            return refrenceNo;
         }
 
         // The service forgets what it issued, as a restarted one does.

@@ -212,7 +212,7 @@ namespace CrimeFreeLandaria
                 try
                 {
                     HttpClient client = new HttpClient();
-                    client.BaseAddress = new Uri("https://complaints-service.example/nesd/ndps.asmx/CFH_InsertFeedback");
+                    client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
                     Console.WriteLine("Reference_No=" + App.EncryptText(_Reference_No) + "\nDis_Code=" + App.EncryptText(_Dis_Code.ToString()) + "\nRating=" + App.EncryptText(_Rating.ToString()) + "\nFeedback_desc=" + App.EncryptText(_Feedback_desc) + "\nComplaint_Description=" + App.EncryptText(_Complaint_Description.ToString().Trim()));
                     // Each value is encrypted first and then URL-encoded, because the encrypted
                     // text may hold characters that form encoding treats as separators or spaces.

@@ -187,7 +187,7 @@ namespace CrimeFreeLandaria
                 try
                 {
                     HttpClient client = new HttpClient();
-                    client.BaseAddress = new Uri("https://services.example/nesd/ndps.asmx/CFH_InsertFeedback");
+                    client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
                     // Each field is encrypted, then URL-encoded, so characters reserved in form
                     // encoding reach the service intact.
                     var content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code.ToString())) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating.ToString())) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.ToString().Trim())), Encoding.UTF8, "application/x-www-form-urlencoded");

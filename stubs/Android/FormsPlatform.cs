@@ -13,11 +13,6 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsAppCompatActivity : Activity
     {
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-        }
-
         protected void LoadApplication(Application application)
         {
             Application.Current = application;

@@ -67,11 +67,11 @@ namespace CrimeFreeLandaria
             {
                 try
                 {
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertComplaint");
                     // Each value is encrypted first and then URL-encoded, as the rating pages do.
                     StringContent content = new StringContent("Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description)), Encoding.UTF8, "application/x-www-form-urlencoded");
-                    HttpResponseMessage response = await client.PostAsync(client.BaseAddress, content);
+                    using HttpResponseMessage response = await client.PostAsync(client.BaseAddress, content);
                     string jsonString = await response.Content.ReadAsStringAsync();
                     if (jsonString.Contains("Complaint Saved Successfully"))
                     {

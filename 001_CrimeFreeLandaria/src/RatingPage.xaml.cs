@@ -211,7 +211,7 @@ namespace CrimeFreeLandaria
             {
                 try
                 {
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
                     Console.WriteLine("Reference_No=" + App.EncryptText(_Reference_No) + "\nDis_Code=" + App.EncryptText(_Dis_Code.ToString()) + "\nRating=" + App.EncryptText(_Rating.ToString()) + "\nFeedback_desc=" + App.EncryptText(_Feedback_desc) + "\nComplaint_Description=" + App.EncryptText(_Complaint_Description.ToString().Trim()));
                     // Each value is encrypted first and then URL-encoded, because the encrypted
@@ -220,7 +220,7 @@ namespace CrimeFreeLandaria
                                             Encoding.UTF8,
                                             "application/x-www-form-urlencoded");
 
-                    HttpResponseMessage response1 = await client.PostAsync(client.BaseAddress, content);
+                    using HttpResponseMessage response1 = await client.PostAsync(client.BaseAddress, content);
                     string jsonString1 = await response1.Content.ReadAsStringAsync();
 
                     // Success is decided only by this phrase in the response body, not by the HTTP

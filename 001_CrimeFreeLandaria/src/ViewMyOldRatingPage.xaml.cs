@@ -186,12 +186,12 @@ namespace CrimeFreeLandaria
             {
                 try
                 {
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
                     // Each field is encrypted, then URL-encoded, so characters reserved in form
                     // encoding reach the service intact.
                     var content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code.ToString())) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating.ToString())) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.ToString().Trim())), Encoding.UTF8, "application/x-www-form-urlencoded");
-                    HttpResponseMessage messge = await client.PostAsync(client.BaseAddress, content);
+                    using HttpResponseMessage messge = await client.PostAsync(client.BaseAddress, content);
                     string Response = await messge.Content.ReadAsStringAsync();
                     // Success is judged only by this phrase in the response body. The local row is
                     // written only after it, so the list shows only ratings the service accepted.

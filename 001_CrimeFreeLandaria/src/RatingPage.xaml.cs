@@ -253,6 +253,14 @@ namespace CrimeFreeLandaria
                         // rating count; keep both query strings identical.
                         DetailedList.ItemsSource = database_ComplaintData.GetComplaintData("select *,('Complaint Date : '||ComplaintDate||'\n'||'Complaint : '||Complaint_Desc||(case when RatingComment ISNULL then '' else '\nRating Comment : '|| RatingComment END)|| (case when count(*) > 1 then ('\nRated '|| (count(*) -1 )  || ' Time') else '\nRate Now' END))Cell, (case when count(*) > 1 then 'Viewrated_ico' else 'Rate_ico' END)FreeCell1 from ComplaintData group by RefrenceNo ORDER by RefrenceNo DESC");
                         popupDetails.IsVisible = false;
+                        // The popup next opens for another complaint, with no stars and no feedback.
+                        rateing = 0;
+                        enrtyforfeedback.Text = null;
+                        rateone.Source = "Starunselected";
+                        ratetwo.Source = "Starunselected";
+                        ratethree.Source = "Starunselected";
+                        ratefour.Source = "Starunselected";
+                        ratefive.Source = "Starunselected";
                     }
                     else
                     {

@@ -213,10 +213,10 @@ namespace CrimeFreeLandaria
                 {
                     using HttpClient client = new HttpClient();
                     client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
-                    Console.WriteLine("Reference_No=" + App.EncryptText(_Reference_No) + "\nDis_Code=" + App.EncryptText(_Dis_Code.ToString()) + "\nRating=" + App.EncryptText(_Rating.ToString()) + "\nFeedback_desc=" + App.EncryptText(_Feedback_desc) + "\nComplaint_Description=" + App.EncryptText(_Complaint_Description.ToString().Trim()));
+                    Console.WriteLine("Reference_No=" + App.EncryptText(_Reference_No) + "\nDis_Code=" + App.EncryptText(_Dis_Code) + "\nRating=" + App.EncryptText(_Rating) + "\nFeedback_desc=" + App.EncryptText(_Feedback_desc) + "\nComplaint_Description=" + App.EncryptText(_Complaint_Description.Trim()));
                     // Each value is encrypted first and then URL-encoded, because the encrypted
                     // text may hold characters that form encoding treats as separators or spaces.
-                    StringContent content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code.ToString())) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating.ToString())) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.ToString().Trim())),
+                    StringContent content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code)) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating)) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.Trim())),
                                             Encoding.UTF8,
                                             "application/x-www-form-urlencoded");
 

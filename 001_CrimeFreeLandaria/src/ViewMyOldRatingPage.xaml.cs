@@ -190,7 +190,7 @@ namespace CrimeFreeLandaria
                     client.BaseAddress = new Uri(App.ServiceUrl + "CFH_InsertFeedback");
                     // Each field is encrypted, then URL-encoded, so characters reserved in form
                     // encoding reach the service intact.
-                    var content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code.ToString())) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating.ToString())) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.ToString().Trim())), Encoding.UTF8, "application/x-www-form-urlencoded");
+                    var content = new StringContent("Reference_No=" + HttpUtility.UrlEncode(App.EncryptText(_Reference_No)) + "&Dis_Code=" + HttpUtility.UrlEncode(App.EncryptText(_Dis_Code)) + "&Rating=" + HttpUtility.UrlEncode(App.EncryptText(_Rating)) + "&Feedback_desc=" + HttpUtility.UrlEncode(App.EncryptText(_Feedback_desc)) + "&Complaint_Description=" + HttpUtility.UrlEncode(App.EncryptText(_Complaint_Description.Trim())), Encoding.UTF8, "application/x-www-form-urlencoded");
                     using HttpResponseMessage messge = await client.PostAsync(client.BaseAddress, content);
                     string Response = await messge.Content.ReadAsStringAsync();
                     // Success is judged only by this phrase in the response body. The local row is

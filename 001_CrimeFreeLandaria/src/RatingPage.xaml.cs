@@ -220,12 +220,12 @@ namespace CrimeFreeLandaria
                                             Encoding.UTF8,
                                             "application/x-www-form-urlencoded");
 
-                    using HttpResponseMessage response1 = await client.PostAsync(client.BaseAddress, content);
-                    string jsonString1 = await response1.Content.ReadAsStringAsync();
+                    using HttpResponseMessage response = await client.PostAsync(client.BaseAddress, content);
+                    string jsonString = await response.Content.ReadAsStringAsync();
 
                     // Success is decided only by this phrase in the response body, not by the HTTP
                     // status, so the phrase must match the service's reply exactly.
-                    if (jsonString1.Contains("Rating/Feedback Saved Successfully"))
+                    if (jsonString.Contains("Rating/Feedback Saved Successfully"))
                     {
                         var val = new ComplaintData();
                         val.RefrenceNo = _Reference_No;
